@@ -38,7 +38,6 @@ void Serve(TcpClient client)
 					Send(stream, RunBatch(Encoding.Unicode.GetString(body, BitConverter.ToInt32(body, 0), body.Length - BitConverter.ToInt32(body, 0))));
 		}
 	}
-	catch (EndOfStreamException) { }
 	catch (IOException) { }
 }
 

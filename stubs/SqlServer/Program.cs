@@ -91,7 +91,7 @@ byte[] LoginAck()
 	var name = Encoding.Unicode.GetBytes("SQL Server");
 	var token = new List<byte> { 1, 0x74, 0x00, 0x00, 0x04, (byte)(name.Length / 2) };
 	token.AddRange(name);
-	token.AddRange(new byte[] { 15, 0, 0x07, 0xD0 });
+	token.AddRange([15, 0, 0x07, 0xD0]);
 	return [0xAD, .. BitConverter.GetBytes((ushort)token.Count), .. token];
 }
 

@@ -25,15 +25,16 @@ namespace ClientPaging
 		DataSet ds ;
 		/// <summary>
 		/// The data set is filled on every request before control events fire, so BuildTables
-		/// called from txtPageSize_TextChanged reads fresh rows. Tables are built here only on the
-		/// first request.
+		/// called from txtPageSize_TextChanged reads fresh rows. Tables are built here on the
+		/// first request, and on a postback that keeps the page size they were built at, as
+		/// txtPageSize_TextChanged then does not fire.
 		/// </summary>
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			SqlDataAdapter da = new SqlDataAdapter("select productid, productname, unitsinstock from products", @"server=localhost;database=northwind;Integrated Security=SSPI");
 			ds = new DataSet();
 			da.Fill(ds);
-			if(!IsPostBack)
+			if(!IsPostBack || txtPageSize.Text == (string)ViewState["PageSize"])
 				BuildTables();
 		}
 
@@ -43,6 +44,7 @@ namespace ClientPaging
 			// txtPageSize must hold a positive integer: Int32.Parse throws on other text, and zero
 			// fails the division below.
 			int pageSize = Int32.Parse(txtPageSize.Text);
+			ViewState["PageSize"] = txtPageSize.Text;
 			// Rounds up: 25 records at size 10 give 2 full pages plus a remainder of 5, so 3
 			// pages.
 			long pages1 = MaxRecord/pageSize;
@@ -105,7 +107,7 @@ namespace ClientPaging
 			tbl1.Width = "520px";
 			cell1.ColSpan = 2;
 			cell1.BgColor = "silver";
-			cell1.Style.Add("FONT-COLOR", "WHITE");
+			cell1.Style.Add("COLOR", "WHITE");
 			cell2.Width = "80%";
 			cell3.Width = "20%";
 

@@ -50,6 +50,8 @@ public class PagingTests
 	[Fact]
 	public void ChangesThePageSize() => OnPage(driver =>
 	{
+		SetPageSize(driver, "10" + Keys.Enter);
+		Assert.Equal("Page1", Shown(driver));
 		SetPageSize(driver, "7");
 		Assert.Equal("4 Pages", Text(driver, "lblPages"));
 		Assert.Equal("Page1", Shown(driver));

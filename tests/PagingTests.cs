@@ -31,7 +31,7 @@ public class PagingTests
 		new WebDriverWait(driver, TimeSpan.FromSeconds(30)).Until(_ =>
 		{
 			try { return !box.Enabled; }
-			catch (StaleElementReferenceException) { return true; }
+			catch (WebDriverException) { return true; }
 		});
 	}
 

@@ -47,20 +47,20 @@ namespace ClientPaging
 			ViewState["PageSize"] = txtPageSize.Text;
 			// Rounds up: 25 records at size 10 give 2 full pages plus a remainder of 5, so 3
 			// pages.
-			long pages1 = MaxRecord/pageSize;
+			int pages = MaxRecord/pageSize;
 			int remainder = MaxRecord%pageSize;
 			if(remainder >0)
-				pages1++;
+				pages++;
 			// Response.Write during the request puts the script ahead of the rendered page markup.
-			BuildJSFunctions(Convert.ToInt32(pages1));
+			BuildJSFunctions(pages);
 			// Rows pageLBound to pageHBound form the current page; at size 10, page 3 covers rows
 			// 20 to 29.
 			int pageLBound = 0;
 			int pageHBound = pageSize - 1;
-			lblPages.Text = pages1.ToString()+ " Pages";
+			lblPages.Text = pages.ToString()+ " Pages";
 			lblRecords.Text = MaxRecord.ToString()+ " Records";
 	
-			for(int i = 1 ; i <= pages1 ; i++)
+			for(int i = 1 ; i <= pages ; i++)
 			{
 				HtmlTable outer= new HtmlTable();
 				HtmlTableRow row1  = new HtmlTableRow();

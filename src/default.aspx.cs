@@ -85,8 +85,7 @@ namespace ClientPaging
 				
 				row1.Cells.Add(inner);
 				outer.Rows.Add(row1);
-				HtmlTableCell container = (HtmlTableCell)this.FindControl("tdPages");
-				container.Controls.Add(outer);
+				tdPages.Controls.Add(outer);
 				pageLBound = pageHBound + 1;
 				pageHBound = pageHBound + pageSize;
 			}
